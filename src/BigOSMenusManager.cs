@@ -169,6 +169,7 @@ namespace BigOS
                     this.timeSinceMenusGotDisabled += Time.deltaTime;
                     break;
             }
+            UpdateEscapeMaybe();
         }
         
         /// <summary>
@@ -176,8 +177,8 @@ namespace BigOS
         /// </summary>
         public virtual void UpdateEscapeMaybe()
         {
-            // Nothing happens unless ESC was pressed this frame and listening is on. This method
-            // is not called from Update here, so its caller must run it once per frame.
+            // Nothing happens unless ESC was pressed this frame and listening is on. Update runs
+            // this once per frame.
             if (!Input.GetKeyDown(KeyCode.Escape) || !ESCKeyListening) return;
             if (menusState == MenusState.Enabled)
             {

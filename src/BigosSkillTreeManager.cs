@@ -68,6 +68,7 @@ namespace BigOS
             // example from the CollectDummies context menu. In that case they are not reloaded.
             if(skillDefinitions==null||skillDefinitions.Count == 0)
                 skillDefinitions = skillGraph.GetAllNodesOfType<SkillDefinition>();
+            InjectInteractablesIntoDummies();
             _availableSkillPointsToSpendAnimator.SetEnabled(false);
             interacatblePrefab.SetActive(false);
         }

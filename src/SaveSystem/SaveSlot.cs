@@ -24,7 +24,7 @@ namespace BigOS.SaveSystem
         [SerializeField]
         private Image saveImage;
 
-        [Inject.Single] SaveSlotViewModel saveSlotViewMode { get; }
+        [Inject.Single] SaveSlotViewModel saveSlotViewMode => Medicine.RuntimeHelpers.Singleton<SaveSlotViewModel>.GetInstance();
 
         public void Initialize(int slotNumber)
         {

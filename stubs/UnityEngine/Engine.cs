@@ -162,7 +162,7 @@ namespace UnityEngine
         {
             for (; type != null && type != typeof(Object); type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly && !field.IsNotSerialized)
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly)
                         yield return field;
         }
 
@@ -173,7 +173,7 @@ namespace UnityEngine
 
         static object Clone(object value, Dictionary<object, object> map)
         {
-            if (value == null) return null;
+            if (value == null || value is string) return value;
             if (map.TryGetValue(value, out var mapped)) return mapped;
             var type = value.GetType();
             if (value is Delegate d)
