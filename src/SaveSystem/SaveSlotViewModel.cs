@@ -44,7 +44,7 @@ namespace BigOS.SaveSystem
         /// <summary>
         /// Replaces the listed slots with one fresh copy of the prefab per slot, numbered from 1.
         /// </summary>
-        public void LayOutSlots()
+        private void LayOutSlots()
         {
             slots.ForEach(Destroy);
             slots.Clear();

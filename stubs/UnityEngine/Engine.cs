@@ -108,11 +108,12 @@ namespace UnityEngine
                 if (coroutines.Contains(c)) Step(c);
         }
 
+        /// <summary>Start (once), Update, coroutines waiting on null or an elapsed WaitForSeconds, due Invoke calls,
+        /// LateUpdate, then WaitForEndOfFrame coroutines. A key pressed by the host is down for this frame.</summary>
         internal static void Frame()
         {
             frame++;
             Time.frames++;
-            Input.down.Clear();
             Input.down.UnionWith(Input.pressed);
             Input.pressed.Clear();
             var behaviours = Ordered(objects.ToList());
