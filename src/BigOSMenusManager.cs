@@ -185,6 +185,8 @@ namespace BigOS
                 switch (uiState)
                 {
                     case UIState.IngameMenu:
+                        settingsAnimator.SetEnabled(false);
+                        languageMenuViewModel.SetAnimator(false);
                         GoBackToGameFromMainMenu();                    
                         break;
                     // ESC does nothing on the start menu, because there is no game to return to.

@@ -133,9 +133,9 @@ public  class BigosTooltip : MonoBehaviour
 
                 canvasGroup.alpha = 0f;
                 currentAlignment = getTooltipAlignment();
-                // alignedPanels is indexed by the TooltipAlignment value, so it needs four entries
-                // in enum order for four-way tooltips.
-                alignedPanels[(int)getTooltipAlignment()].gameObject.SetActive(true);
+                // A four-way tooltip indexes alignedPanels by the TooltipAlignment value, so it needs
+                // four entries in enum order; a one-way tooltip always shows its first panel.
+                alignedPanels[tooltipType == TooltipType.fourWayTooltip ? (int)getTooltipAlignment() : 0].gameObject.SetActive(true);
                 foreach (Text VARIABLE in textOfTooltips)
                 {
                     VARIABLE.text = submitedText;

@@ -249,9 +249,10 @@ public class UIAnimator : MonoBehaviour {
 
     public void InitCanvasGroup()
     {
-        // Returns early when the group has not been cached yet. InitAnimator fetches it first.
+        // Fetches the group when it has not been cached yet, and returns early if there is none.
         if (canvasGroup == null)
         {
+            canvasGroup = GetComponent<CanvasGroup>();
             if (canvasGroup == null)
             {
                 return;

@@ -118,6 +118,12 @@ namespace BigOS.Tests
             Type("key esc", "wait 1");
             Assert.False(Shown("InGameMenu"));
             Assert.Equal(BigOSMenusManager.MenusState.Disabled, Menus.menusState);
+
+            Type("key esc", "wait 1", "click InGameMenu/Settings", "wait 1", "key esc", "wait 1");
+            Assert.False(Shown("Settings"));
+            Type("key esc", "wait 1", "click InGameMenu/Language", "wait 1", "key esc", "wait 1");
+            Assert.False(Shown("LanguagePanel"));
+            Assert.False(Shown("BackCover"));
         }
 
         [Fact]
@@ -247,6 +253,13 @@ namespace BigOS.Tests
             Type("wait 1");
             Assert.Equal(BigosTooltip.StateOfTooltip.invisible, tooltip._stateOfTooltip);
             Assert.Equal(0f, tooltip.GetComponent<CanvasGroup>().alpha);
+
+            tooltip.tooltipType = BigosTooltip.TooltipType.oneWaytooltip;
+            tooltip.alignedPanels = new[] { tooltip.alignedPanels[0] };
+            Type("mouse 1500 200", "tooltip One way 0.25");
+            Assert.Equal(BigosTooltip.StateOfTooltip.fadingIn, tooltip._stateOfTooltip);
+            Assert.True(tooltip.alignedPanels[0].activeSelf);
+            Assert.Equal("One way", TextOf("UpperLeft/Text"));
         }
     }
 }
