@@ -199,7 +199,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BigOS");
+        static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BigOS");
 
         /// <summary>A folder outside the repository; the stand-in lets the host or a test point it elsewhere.</summary>
         public static string persistentDataPath
