@@ -57,9 +57,9 @@ public  class BigosTooltip : MonoBehaviour
         { 
             Debug.LogError("No rectTransform on tooltip " + gameObject.name);   
         }
-        foreach (var VARIABLE in alignedPanels)
+        foreach (var panel in alignedPanels)
         {
-            VARIABLE.SetActive(false);
+            panel.SetActive(false);
         }
         _stateOfTooltip = StateOfTooltip.invisible;
     }
@@ -119,9 +119,9 @@ public  class BigosTooltip : MonoBehaviour
             // From invisible, the tooltip picks the panel for the current screen quadrant and
             // starts fading in from alpha 0.
             case StateOfTooltip.invisible:
-                foreach (var VARIABLE in alignedPanels)
+                foreach (var panel in alignedPanels)
                 {
-                    VARIABLE.SetActive(false);
+                    panel.SetActive(false);
                 }
                 fadeTimer = 0f;
                 _stateOfTooltip = StateOfTooltip.fadingIn;
@@ -135,10 +135,10 @@ public  class BigosTooltip : MonoBehaviour
                 currentAlignment = getTooltipAlignment();
                 // A four-way tooltip indexes alignedPanels by the TooltipAlignment value, so it needs
                 // four entries in enum order; a one-way tooltip always shows its first panel.
-                alignedPanels[tooltipType == TooltipType.fourWayTooltip ? (int)getTooltipAlignment() : 0].gameObject.SetActive(true);
-                foreach (Text VARIABLE in textOfTooltips)
+                alignedPanels[tooltipType == TooltipType.fourWayTooltip ? (int)getTooltipAlignment() : 0].SetActive(true);
+                foreach (Text tooltipText in textOfTooltips)
                 {
-                    VARIABLE.text = submitedText;
+                    tooltipText.text = submitedText;
                 }
                 stashedText = submitedText;
                 break;
@@ -165,27 +165,27 @@ public  class BigosTooltip : MonoBehaviour
     {
         // Mouse position relative to the screen centre. For example, (100, 700) on a 1920x1080
         // display gives (-860, 160), which is upperLeft.
-        var helper = new Vector2(Input.mousePosition.x - Display.main.renderingWidth / 2 , Input.mousePosition.y - Display.main.renderingHeight / 2);
+        var mouseFromCentre = new Vector2(Input.mousePosition.x - Display.main.renderingWidth / 2 , Input.mousePosition.y - Display.main.renderingHeight / 2);
         
-        if (helper.x < 0 && helper.y > 0)
+        if (mouseFromCentre.x < 0 && mouseFromCentre.y > 0)
         {
             return TooltipAlignment.upperLeft;
         }
-        if (helper.x > 0 && helper.y > 0)
+        if (mouseFromCentre.x > 0 && mouseFromCentre.y > 0)
         {
             return TooltipAlignment.upperRight;
         }
-        if (helper.x < 0 && helper.y < 0)
+        if (mouseFromCentre.x < 0 && mouseFromCentre.y < 0)
         {
             return TooltipAlignment.lowerLeft;
         }
-        if (helper.x > 0 && helper.y < 0)
+        if (mouseFromCentre.x > 0 && mouseFromCentre.y < 0)
         {
             return TooltipAlignment.lowerRight;
         }
 
         // A mouse exactly on a centre line falls through to upperLeft.
-        return (TooltipAlignment.upperLeft);
+        return TooltipAlignment.upperLeft;
 
     }
 }

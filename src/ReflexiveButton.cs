@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Principal;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -23,7 +22,7 @@ public class ReflexiveButton : MonoBehaviour, IPointerEnterHandler,IEventSystemH
     public Vector2 force = new Vector2(6f,6f);
     public float hoverScale = 1.2f;
 
-    private RectTransform thisRecttransform;
+    private RectTransform thisRectTransform;
     private float currentScaleTarget = 1f;
     private bool mouseOver = false;
     private Vector2 currentScale;
@@ -49,7 +48,7 @@ public class ReflexiveButton : MonoBehaviour, IPointerEnterHandler,IEventSystemH
 
     void Start()
     {
-        thisRecttransform = GetComponent<RectTransform>();
+        thisRectTransform = GetComponent<RectTransform>();
     }
 
     /// <summary>
@@ -66,35 +65,35 @@ public class ReflexiveButton : MonoBehaviour, IPointerEnterHandler,IEventSystemH
 
     public void UpdateColor()
     {
-        foreach (var VARIABLE in colorSetups)
+        foreach (var setup in colorSetups)
         {
-            if (!VARIABLE.ignoreColor)
+            if (!setup.ignoreColor)
             {
-                if (VARIABLE.image != null)
+                if (setup.image != null)
                 {
                     // Priority: disabled colour first, then hover or ownedHover while the mouse is
                     // over, otherwise owned or normal. The colour moves toward the target by
                     // deltaTime*transitionSpeed each frame, so it approaches exponentially and
                     // never quite arrives.
-                    VARIABLE.image.color = Color.Lerp(VARIABLE.image.color,
+                    setup.image.color = Color.Lerp(setup.image.color,
                         state == S.Disabled
-                            ? VARIABLE.disabled
+                            ? setup.disabled
                             : (mouseOver
-                                ? state == S.owned ? VARIABLE.ownedHover : VARIABLE.hover
-                                : (state == S.owned ? VARIABLE.owned : VARIABLE.normal)),
-                        Time.deltaTime * VARIABLE.transitionSpeed);
+                                ? state == S.owned ? setup.ownedHover : setup.hover
+                                : (state == S.owned ? setup.owned : setup.normal)),
+                        Time.deltaTime * setup.transitionSpeed);
                 }
 
                 
-                if (VARIABLE.text != null)
+                if (setup.text != null)
                 {
-                    VARIABLE.text.color = Color.Lerp(VARIABLE.text.color,
+                    setup.text.color = Color.Lerp(setup.text.color,
                         state == S.Disabled
-                            ? VARIABLE.disabled
+                            ? setup.disabled
                             : (mouseOver
-                                ? state == S.owned ? VARIABLE.ownedHover : VARIABLE.hover
-                                : (state == S.owned ? VARIABLE.owned : VARIABLE.normal)),
-                        Time.deltaTime * VARIABLE.transitionSpeed);
+                                ? state == S.owned ? setup.ownedHover : setup.hover
+                                : (state == S.owned ? setup.owned : setup.normal)),
+                        Time.deltaTime * setup.transitionSpeed);
                 }
             }
         }
@@ -122,7 +121,7 @@ public class ReflexiveButton : MonoBehaviour, IPointerEnterHandler,IEventSystemH
             Time.deltaTime * force.y*-difference.y);
 
         currentScale = new Vector2(currentScale.x+velocity.x, currentScale.y+velocity.y);
-        thisRecttransform.localScale = currentScale;
+        thisRectTransform.localScale = currentScale;
     }
 
 
@@ -148,15 +147,15 @@ public class ReflexiveButton : MonoBehaviour, IPointerEnterHandler,IEventSystemH
 
         if (colorSetups.Count==0)
         {
-            var setup1 = new ImageColorWorker();
-            setup1.normal = Color.white;
-            setup1.hover = Color.white;
-            setup1.owned = Color.white;
-            setup1.disabled = Color.white;
-            setup1.ownedHover = Color.white;
-            setup1.transitionSpeed = 1f;
-            setup1.ignoreColor = false;
-            colorSetups.Add(setup1);
+            var whiteSetup = new ImageColorWorker();
+            whiteSetup.normal = Color.white;
+            whiteSetup.hover = Color.white;
+            whiteSetup.owned = Color.white;
+            whiteSetup.disabled = Color.white;
+            whiteSetup.ownedHover = Color.white;
+            whiteSetup.transitionSpeed = 1f;
+            whiteSetup.ignoreColor = false;
+            colorSetups.Add(whiteSetup);
         }
     }
 }
