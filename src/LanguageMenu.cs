@@ -51,12 +51,12 @@ public class LanguageMenu : MonoBehaviour
     public void GenerateLanguageFlagButtons()
     {
         var iter = 0;
-        foreach (var languageName in localizationCore.availableLanguages.availableLanguages )
+        foreach (var language in localizationCore.availableLanguages.availableLanguages )
         {
             var flagButtonInstance =Instantiate(flagButtonPrefab, menuParent.transform);
             // Each button is named after its language, and its FlagButton must sit on the first
             // child of the prefab.
-            flagButtonInstance.name = "LanguageButton_"+ ((EnumGenParent)languageName).name;
+            flagButtonInstance.name = "LanguageButton_"+ language.name;
             FlagButton flagButtonInstanceFlagButton = flagButtonInstance.transform.GetChild(0).GetComponent<FlagButton>();
 
             flagButtonInstanceFlagButton.Init(iter);

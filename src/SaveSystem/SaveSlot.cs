@@ -24,7 +24,7 @@ namespace BigOS.SaveSystem
         [SerializeField]
         private Image saveImage;
 
-        [Inject.Single] SaveSlotViewModel saveSlotViewMode => Medicine.RuntimeHelpers.Singleton<SaveSlotViewModel>.GetInstance();
+        [Inject.Single] SaveSlotViewModel saveSlotViewModel => Medicine.RuntimeHelpers.Singleton<SaveSlotViewModel>.GetInstance();
 
         public void Initialize(int slotNumber)
         {
@@ -36,7 +36,7 @@ namespace BigOS.SaveSystem
 
             // The view model fills in whether the slot exists and its preview image as out
             // parameters.
-            textOfThisSaveSlot.text = saveSlotViewMode.GetSlotText(slotNumber, out thisSlotExists, out slotImage);
+            textOfThisSaveSlot.text = saveSlotViewModel.GetSlotText(slotNumber, out thisSlotExists, out slotImage);
 
             if (slotImage != null)
             {
@@ -58,15 +58,15 @@ namespace BigOS.SaveSystem
 
         public void Select()
         {
-            saveSlotViewMode.SelectSlot(slotNumber);
+            saveSlotViewModel.SelectSlot(slotNumber);
         }
 
         public void DeletePopup()
         {
-            saveSlotViewMode.PopupSetActive(true);
+            saveSlotViewModel.PopupSetActive(true);
             // The slot is recorded before the popup refreshes, so the popup shows this slot.
-            saveSlotViewMode.selectedSlot = slotNumber;
-            saveSlotViewMode.PopupRefresh();
+            saveSlotViewModel.selectedSlot = slotNumber;
+            saveSlotViewModel.PopupRefresh();
         }
     }
 }
