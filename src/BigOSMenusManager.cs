@@ -75,14 +75,14 @@ namespace BigOS
                 
             // Animators flagged autoDisableOnStart are switched off once, both through SetEnabled
             // and by clearing their active flag.
-            var victimList = (from p in FindObjectsOfType<UIAnimator>(true) where p.autoDisableOnStart select p)
+            var autoDisabledOnStart = (from p in FindObjectsOfType<UIAnimator>(true) where p.autoDisableOnStart select p)
                 .ToList();
-            foreach (var victim in victimList) 
+            foreach (var animator in autoDisabledOnStart) 
             {
-                if (victim != null)
+                if (animator != null)
                 {
-                    victim.SetEnabled(false);
-                    victim.active = false;
+                    animator.SetEnabled(false);
+                    animator.active = false;
                 }
             }
         }
@@ -93,11 +93,11 @@ namespace BigOS
         /// </summary>
         public void SetEnabledAllMenuPhobicAnimators(bool active)
         {
-            foreach (var predator in this.disableIfMenuArray)
+            foreach (var animator in this.disableIfMenuArray)
             {
-                if (predator != null)
+                if (animator != null)
                 {
-                    predator.SetEnabled(active);
+                    animator.SetEnabled(active);
                 }
             }
         }
@@ -328,51 +328,39 @@ namespace BigOS
         /// </summary>
         public void ApplyColorSchemeToParent(Transform workTransform)
         {
-            // testString collects a log of the changes but is never printed.
-            var testString = "Applying color scheme to " + workTransform.gameObject.name;
+            var texts = workTransform.GetComponentsInChildren<Text>(true).ToList();
             
-            var textsNamesList = workTransform.GetComponentsInChildren<Text>(true).ToList();
-            
-            var imagesNamesList = workTransform.GetComponentsInChildren<Image>(true).ToList();
-            foreach (var textSetup in textsNamesList)
+            var images = workTransform.GetComponentsInChildren<Image>(true).ToList();
+            foreach (var textSetup in texts)
             {
-                testString += "changing color in text: " +
-                              textSetup.gameObject.name;
                 textSetup.color = textColor;
             }
             
-            foreach (var imageSetup in imagesNamesList)
+            foreach (var imageSetup in images)
             {
                
                 if (imageSetup.gameObject.GetComponent<Button>() != null)
                 {
-                    testString += "changing color in image with button: " +
-                                  imageSetup.gameObject.name;
                     imageSetup.color = mainColor;
                 }
                 else
                 {
-                    switch (string.CompareOrdinal(imageSetup.gameObject.name, "Handle"))
+                    if (imageSetup.gameObject.name == "Handle")
                     {
-                        case 0:
-                            imageSetup.color = textColor;
-                            continue;
+                        imageSetup.color = textColor;
+                        continue;
                     }
                     
-                    switch (string.CompareOrdinal(imageSetup.gameObject.name, "Fill"))
+                    if (imageSetup.gameObject.name == "Fill")
                     {
-                        case 0:
-                            imageSetup.color = mainColor;
-                            continue;
+                        imageSetup.color = mainColor;
+                        continue;
                     }
-                    switch (string.CompareOrdinal(imageSetup.gameObject.name, "Background"))
+                    if (imageSetup.gameObject.name == "Background")
                     {
-                        case 0:
-                            continue;
+                        continue;
                     }
                     
-                    testString += "changing color in image: " +
-                                  imageSetup.gameObject.name;
                     imageSetup.color = backColor;
                 }
 
