@@ -72,7 +72,7 @@ public class UIAnimator : MonoBehaviour {
     protected Image thisImage;
     private RectTransform rectTransform;
     private Coroutine transitionAnim;
-    private Coroutine transitionAnim2;
+    private Coroutine alphaTransitionAnim;
 
     [HideInInspector]
     public bool advancedDropdown;
@@ -119,7 +119,7 @@ public class UIAnimator : MonoBehaviour {
             deltaActive = true;
             InitCanvasGroup();
             transitionAnim = null;
-            transitionAnim2 = null;
+            alphaTransitionAnim = null;
         }
     }
 
@@ -314,9 +314,9 @@ public class UIAnimator : MonoBehaviour {
     {
         if (!gameObject.activeSelf)
             return;
-        if (transitionAnim2 != null)
-            StopCoroutine(transitionAnim2);
-        transitionAnim2 = StartCoroutine(anim);
+        if (alphaTransitionAnim != null)
+            StopCoroutine(alphaTransitionAnim);
+        alphaTransitionAnim = StartCoroutine(anim);
     }
 
     public virtual void RunAnim()
@@ -493,7 +493,7 @@ public class UIAnimator : MonoBehaviour {
         }
 
 
-        transitionAnim2 = null;
+        alphaTransitionAnim = null;
         if (autoDisable && !active)
             gameObject.SetActive(false);
 
