@@ -9,9 +9,9 @@ using Object = UnityEngine.Object;
 namespace BigOS.Tests
 {
     /// <summary>
-    /// One test per job of the demo.
+    /// One test per feature of the demo.
     /// </summary>
-    public class JobTests : DemoTest
+    public class FeatureTests : DemoTest
     {
         [Fact]
         public void StartUp_ShowsStartMenuAfterDelayWithCoverAndColourScheme_HudHidden()
