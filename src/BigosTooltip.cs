@@ -135,7 +135,7 @@ public  class BigosTooltip : MonoBehaviour
                 currentAlignment = getTooltipAlignment();
                 // A four-way tooltip indexes alignedPanels by the TooltipAlignment value, so it needs
                 // four entries in enum order; a one-way tooltip always shows its first panel.
-                alignedPanels[tooltipType == TooltipType.fourWayTooltip ? (int)getTooltipAlignment() : 0].SetActive(true);
+                alignedPanels[tooltipType == TooltipType.fourWayTooltip ? (int)currentAlignment : 0].SetActive(true);
                 foreach (Text tooltipText in textOfTooltips)
                 {
                     tooltipText.text = submitedText;
